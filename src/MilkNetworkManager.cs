@@ -35,9 +35,10 @@ namespace BetterReady
                     return true;
                 }
 
-                // num stays true only while every non-null slot is ready; i counts those slots.
-                bool num = true;
-                int i = 0;
+                // allReady stays true only while every non-null slot is ready; slotCount counts those
+                // slots.
+                bool allReady = true;
+                int slotCount = 0;
                 int whiteNoise_teamRed = 0;
                 int whiteNoise_teamBlue = 0;
 
@@ -47,9 +48,9 @@ namespace BetterReady
                     {
                         if (s.readyToBegin == false)
                         {
-                            num = false;
+                            allReady = false;
                         }
-                        i++;
+                        slotCount++;
 
                         var type = AccessTools.TypeByName("WhiteNoiseNetworkPlayerBehaviour");
                         var component = s.GetComponent(type);
@@ -75,13 +76,13 @@ namespace BetterReady
                     }
                 }
 
-                int j = 0;
+                int connectionCount = 0;
 
                 foreach (var c in NetworkServer.connections)
                 {
                     if (c != null)
                     {
-                        j++;
+                        connectionCount++;
                     }
                 }
 
@@ -89,13 +90,13 @@ namespace BetterReady
                 // player on Red with the other unset gives true. If no team is chosen at all, the
                 // result is false. The slot-to-connection match is skipped when the server isn't
                 // active.
-                bool _readyToBegin = (num && (!NetworkServer.active || i == j) && (whiteNoise_teamRed > 0 || whiteNoise_teamBlue > 0));
-                __result = _readyToBegin;
-                if (_readyToBegin)
+                bool readyToBegin = (allReady && (!NetworkServer.active || slotCount == connectionCount) && (whiteNoise_teamRed > 0 || whiteNoise_teamBlue > 0));
+                __result = readyToBegin;
+                if (readyToBegin)
                 {
                     // Sets the manager's private readyToBegin flag directly before starting the
                     // countdown.
-                    typeof(global::MilkNetworkManager).GetField("readyToBegin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(__instance, _readyToBegin);
+                    typeof(global::MilkNetworkManager).GetField("readyToBegin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(__instance, readyToBegin);
                     ((global::MatchLobby)milkstone_matchLobby.Instance).StartCountdown();
                 }
 
